@@ -27,8 +27,8 @@ public class PedestrianController : MonoBehaviour {
 
     void UpdateSpeed(out float carSpeed)
     {
-        // Reports the world-space z velocity, not speed along the pedestrian's facing.
-        carSpeed = body.velocity.z;
+        // Reports the speed along the pedestrian's facing.
+        carSpeed = transform.InverseTransformDirection(body.velocity).z;
     }
 
     void OnAIUpdate(float steering, float brake, float throttle, bool isUpSideDown)
