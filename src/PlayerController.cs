@@ -258,6 +258,9 @@ public class PlayerController : MonoBehaviour
     public IEnumerator OpenOrCloseDoor()
     {
         transformLerp = itemCol.GetComponent<Transform>();
+        // The door and its tag are taken when the button is pressed, before the player moves on.
+        DoorController door = itemCol.gameObject.GetComponentInParent<DoorController>();
+        string pressedTag = doorTag;
         isLerp = true;
         yield return new WaitForSeconds(0.5f);
         isLerp = false;
@@ -265,36 +268,34 @@ public class PlayerController : MonoBehaviour
         yield return new WaitForSeconds(2f);
 
 
-        // doorTag and itemCol are read after the 2.5 s wait, so they reflect the last trigger
-        // stayed in, not the one present when the call began.
-        if (doorTag == "doorFront")
+        if (pressedTag == "doorFront")
         {
-            itemCol.gameObject.GetComponentInParent<DoorController>().closedDoor = false;
-            itemCol.gameObject.GetComponentInParent<DoorController>().breakDoorBackward = true;
-            itemCol.gameObject.GetComponentInParent<DoorController>().DoorSound();
+            door.closedDoor = false;
+            door.breakDoorBackward = true;
+            door.DoorSound();
         }
 
-        else if (doorTag == "doorBack")
+        else if (pressedTag == "doorBack")
         {
-            itemCol.gameObject.GetComponentInParent<DoorController>().closedDoor = false;
-            itemCol.gameObject.GetComponentInParent<DoorController>().breakDoorForward = true;
-            itemCol.gameObject.GetComponentInParent<DoorController>().DoorSound();
+            door.closedDoor = false;
+            door.breakDoorForward = true;
+            door.DoorSound();
         }
         // In level 3 the door stays open; in other levels it closes 7 s later.
         if (GamePlay.instance.indexLevel != 3)
         {
-            StartCoroutine(DoorWait());
+            StartCoroutine(DoorWait(door));
         }
     }
     /// <summary>
-    /// itemCol is read when the 7 s end, so it may point to a different trigger by then.
+    /// Closes the door that was opened, 7 s later.
     /// </summary>
-    IEnumerator DoorWait()
+    IEnumerator DoorWait(DoorController door)
     {
         yield return new WaitForSeconds(7);
-        itemCol.gameObject.GetComponentInParent<DoorController>().breakDoorBackward = false;
-        itemCol.gameObject.GetComponentInParent<DoorController>().breakDoorForward = false;
-        itemCol.gameObject.GetComponentInParent<DoorController>().closedDoor = true;
+        door.breakDoorBackward = false;
+        door.breakDoorForward = false;
+        door.closedDoor = true;
     }
 
        /// <summary>
