@@ -6,7 +6,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs of PLAN.md, then the rules they rest on, played through the start's scene and commands.
+/// The level's actions first, then the rules they rest on, played through the start's scene and commands.
 /// </summary>
 public class LevelTests
 {
